@@ -66,7 +66,7 @@ public class BigCubeBehavior : Affector
             foreach (RaycastHit coll in hitColliders)
             {
 
-                CubeBehavior tBehavior = coll.collider.GetComponent<CubeBehavior>();
+                BigCubeBehavior tBehavior = coll.collider.GetComponent<BigCubeBehavior>();
                 if (tBehavior != null && tBehavior.complexity >= 3 && tBehavior != this && tBehavior.target == null)
                 {
                     target = tBehavior.transform;
@@ -77,7 +77,7 @@ public class BigCubeBehavior : Affector
 
         }
 
-        if ((bool)target && target.GetComponent<CubeBehavior>().complexity < 3)
+        if ((bool)target && target.GetComponent<BigCubeBehavior>().complexity < 3)
         {
 
             target = null;

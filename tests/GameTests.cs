@@ -39,4 +39,17 @@ public class GameTests
         Assert.NotEqual(Color.white, Find<Renderer>("Water").material.color);
         Assert.NotEqual(Color.white, Find<Light>("Wisp").color);
     }
+
+    [Fact]
+    public void BigCubesFollowAFreeBigCubeUntilItIsHitDown()
+    {
+        Scene.Load();
+        Play("wait 1\n");
+        BigCubeBehavior first = Find<BigCubeBehavior>("Big Cube 1"), second = Find<BigCubeBehavior>("Big Cube 2");
+        Assert.Same(second.transform, first.target);
+        Assert.Same(Find<Transform>("Big Cube 3"), second.target);
+        second.Affect(-1, new RaycastHit());
+        Play("wait 1\n");
+        Assert.Null(first.target);
+    }
 }
