@@ -205,7 +205,7 @@ public class ApplyCloud : Affector {
         {
             complexity--;
         }
-        else if (power <= -3 && complexity != 2)
+        else if (power <= -3 && complexity > 2)
         {
             complexity--;
         }
