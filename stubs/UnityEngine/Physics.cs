@@ -83,10 +83,9 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                Terrain terrain = c.GetComponent<Terrain>();
                 if (c is TerrainCollider)
                 {
-                    near = March(terrain, origin, direction, System.Math.Max(near, 0), System.Math.Min(far, distance));
+                    near = March(c.GetComponent<Terrain>(), origin, direction, System.Math.Max(near, 0), System.Math.Min(far, distance));
                 }
                 else if (near <= 0)
                 {
