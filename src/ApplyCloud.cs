@@ -66,16 +66,19 @@ public class ApplyCloud : Affector {
         // regenerated every frame.
         this.new_clipping[0] += ((float)Random.Range(1, 20)) / 10000.0f;
 
+        bool changed = false;
         for (int i = 0; i < 3; i++)
         {
-            // Only one changed axis is applied per frame. Any other change is picked up on a later
-            // frame.
+            // Every changed axis is applied, then the texture is rebuilt once.
             if (this.clipping[i] != this.new_clipping[i]) {
                 this.clipping[i] = this.new_clipping[i];
-                Generate();
-                break;
+                changed = true;
             }
             
+        }
+        if (changed)
+        {
+            Generate();
         }
        
 
@@ -185,6 +188,8 @@ public class ApplyCloud : Affector {
 
         }
 
+        // The last frame's texture is freed before it is replaced.
+        Destroy(m_textures[0]);
         // Above complexity 2 the random palette is used. At 2 or below the grey gradient is used.
         m_textures[0] = m_noiseMap.GetTexture(complexity > 2 ? coloredGrad : monocromeGrad, false);
 

@@ -101,7 +101,7 @@ public class ConeBehavior : Affector
 
             }
 
-            if (target && target.GetComponent<ConeBehavior>().complexity < 3)
+            if (target && (target == player || target.GetComponent<ConeBehavior>().complexity < 3))
             {
                 target = null;
                 this.targetLocation = new Vector3(Random.value * 2000 - 1000, Random.Range(targetHeightMin, targetHeightMax), Random.value * 2000 - 1000);

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -187,6 +188,9 @@ public class GameTests
         Assert.Equal(Color.cyan, cone.renderer.material.color);
         Assert.Same(camera, cone.target);
         Assert.True(camera.rigidbody.velocity.x > 200);
+        Find<PlayerPower>("Main Camera").power = -2;
+        Play("wait 1\n");
+        Assert.NotSame(camera, cone.target);
         Vector3 before = cone.targetLocation;
         cone.transform.position = new Vector3(500, 1, 500);
         cone.target = null;
@@ -245,6 +249,9 @@ public class GameTests
         Texture before = cloud.material.mainTexture;
         Play("wait 1\n");
         Assert.NotSame(before, cloud.material.mainTexture);
+        Assert.False(before);
+        float[] clipping = (float[])typeof(ApplyCloud).GetField("clipping", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cloud.GetComponent<ApplyCloud>());
+        Assert.Equal(10, clipping[2]);
         Find<PlayerPower>("Main Camera").power = -4;
         Aim(cloud.transform.position, 30);
         InOrder(Play("hold Mouse0 3\n"), "Cloud Perlin: complexity 2", "Cloud Perlin: hidden", "Cloud Perlin: complexity 1");

@@ -122,7 +122,7 @@ public class RuleTests
     [Fact]
     public void CloudsTurnGreyAtTwoAndHideAtOne()
     {
-        ApplyCloud cloud = Started<ApplyCloud>("Cloud Billow");
+        ApplyCloud cloud = Started<ApplyCloud>("Cloud Perlin");
         Texture2D coloured = (Texture2D)cloud.renderer.material.mainTexture;
         Assert.NotEqual(coloured.GetPixel(3, 3).r, coloured.GetPixel(3, 3).g);
         Assert.True(cloud.Affect(-3, Hit(500)));

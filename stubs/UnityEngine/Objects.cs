@@ -9,7 +9,14 @@ namespace UnityEngine
     {
         public string name;
 
-        public static implicit operator bool(Object o) { return (object)o != null; }
+        bool destroyed;
+
+        public static implicit operator bool(Object o) { return (object)o != null && !o.destroyed; }
+
+        /// <summary>
+        /// Frees the object; from then on it tests false. Null is let be.
+        /// </summary>
+        public static void Destroy(Object obj) { if ((object)obj != null) obj.destroyed = true; }
 
         /// <summary>
         /// Clones a GameObject with its components and children, at the original's place.
