@@ -64,7 +64,7 @@ public class ApplyCloud : Affector {
 
         // Drifts the horizontal offset by 0.0001 to 0.0019 each frame, so the texture is
         // regenerated every frame.
-        this.new_clipping[0] += ((float)Random.Range(1, 20)) / 10000.0f;
+        this.new_clipping[0] += Random.Range(1, 20) / 10000.0f;
 
         bool changed = false;
         for (int i = 0; i < 3; i++)

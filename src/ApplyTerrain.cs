@@ -359,7 +359,7 @@ public class ApplyTerrain : Affector
             {
                 // Noise is sampled every 0.01 units per heightmap cell, independent of the
                 // resolution field.
-                float val = (float)m_noiseMap.Generator.GetValue(new Vector3(((float)i) / 100f, 0, ((float)j) / 100f));
+                float val = (float)m_noiseMap.Generator.GetValue(new Vector3(i / 100f, 0, j / 100f));
                 // Maps noise from about [-1.25, 1.25] onto [0, 1], then divides by 10. Heights
                 // therefore stay within a tenth of the terrain's maximum height.
                 heights[i, j] = Mathf.Clamp((val + 1.25f) / 2.5f, 0, 1.5f) / 10.0f;

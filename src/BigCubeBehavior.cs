@@ -51,7 +51,7 @@ public class BigCubeBehavior : Affector
             return;
         }
 
-        if (complexity < 3 && (bool)target)
+        if (complexity < 3 && target)
         {
             target = null;
             this.targetLocation = new Vector3(Random.value * 2000 - 1000, 0, Random.value * 2000 - 1000);
@@ -77,7 +77,7 @@ public class BigCubeBehavior : Affector
 
         }
 
-        if ((bool)target && target.GetComponent<BigCubeBehavior>().complexity < 3)
+        if (target && target.GetComponent<BigCubeBehavior>().complexity < 3)
         {
 
             target = null;
@@ -119,7 +119,7 @@ public class BigCubeBehavior : Affector
 
         }
 
-        if (((PlayerPower)playerPower).power < -2)
+        if (playerPower.power < -2)
         {
             Vector3 relativePos = player.position - this.transform.position;
 

@@ -54,7 +54,7 @@ public class ConeBehavior : Affector
         Vector3 location = this.transform.position;
 
 
-        if (((PlayerPower)playerPower).power < -2)
+        if (playerPower.power < -2)
         {
             Vector3 relativePos = player.position - this.transform.position;
 
