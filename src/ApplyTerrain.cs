@@ -189,7 +189,7 @@ public class ApplyTerrain : Affector
             if (power >= -4 && !this.allWhite)
             {
                 this.allWhite = true;
-                int numNotWhite = 0;
+                int numWhite = 0;
 
                 for (int i = 0; i < map1.height; i++)
                 {
@@ -201,15 +201,14 @@ public class ApplyTerrain : Affector
                         }
                         else
                         {
-                            // This counter actually counts white pixels. The terrain counts as
-                            // cleared once more than 95% are white.
-                            numNotWhite++;
+                            // The terrain counts as cleared once more than 95% are white.
+                            numWhite++;
                         }
 
                     }
                 }
 
-                if (this.allWhite || numNotWhite > map1.height * map1.width * 0.95f)
+                if (this.allWhite || numWhite > map1.height * map1.width * 0.95f)
                 {
                     this.playerPower.annihilatedThings++;
                     this.allWhite = true;
