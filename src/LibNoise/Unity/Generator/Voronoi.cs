@@ -146,7 +146,7 @@ namespace LibNoise.Unity.Generator
 
             // Starts above any distance the search can produce, so the first seed point always
             // becomes the candidate.
-            double minDist = 2147483647.0;
+            double minDist = int.MaxValue;
             double xCandidate = 0;
             double yCandidate = 0;
             double zCandidate = 0;
