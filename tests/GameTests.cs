@@ -6,7 +6,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs, each played from the example's scene through its command loop.
+/// What a player does, each played from the example's scene through its command loop.
 /// </summary>
 public class GameTests
 {

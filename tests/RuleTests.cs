@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules under the jobs, called on the scene's own objects once its scripts have started.
+/// The rules under play, called on the scene's own objects once its scripts have started.
 /// </summary>
 public class RuleTests
 {
